@@ -12,7 +12,9 @@ using UnityEngine.SceneManagement;
 
 public static class Program {
 
-	public static void Main () {
+	// The program's arguments are an action before the start, such as: network off
+	public static void Main (string [] args) {
+		Act (string.Join (" ", args));
 		Boot ();
 		Console.WriteLine (Screen ());
 		string line;
