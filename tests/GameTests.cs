@@ -219,7 +219,7 @@ public class GameTests {
 		Kill ();
 		var score = ScoreManager.score;
 		Act ("wait 8");
-		Assert.Contains ("Viking faces", Program.Screen ());
+		Assert.True (Attack.isDead);
 		Assert.Contains ("Game over: score " + score + ", best " + score, Program.Screen ());
 		Assert.Contains (Engine.objects, o => o.GetComponent<Enemy> () != null && Math.Abs (o.transform.position.x) <= 0.5f);
 		Assert.Equal (1, PlayerPrefs.GetInt ("Deaths", 0));
