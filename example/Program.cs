@@ -80,7 +80,7 @@ public static class Program {
 		var menu = Find<MainMenu> ();
 		var game = Find<GameController> ();
 		if (menu != null) {
-			var panels = new [] { menu.gameObject, menu.loadingPanel, menu.optionsPanel, menu.creditsPanel, menu.urlPanel };
+			var panels = new [] { menu.menuPanel, menu.loadingPanel, menu.optionsPanel, menu.creditsPanel, menu.urlPanel };
 			shown.Add ("open: " + string.Join (", ", panels.Where (p => p.activeSelf).Select (p => p.name)));
 			if (menu.loadingPanel.activeSelf)
 				shown.Add (menu.loadingText.text);
@@ -105,7 +105,8 @@ public static class Program {
 
 	static void Build (string scene) {
 		if (scene == "Main_Menu") {
-			var menu = new GameObject ("Menu").AddComponent<MainMenu> ();
+			var menu = new GameObject ("Main Menu").AddComponent<MainMenu> ();
+			menu.menuPanel = new GameObject ("Menu");
 			menu.optionsPanel = new GameObject ("Options");
 			menu.loadingPanel = new GameObject ("Loading");
 			menu.loadingText = menu.loadingPanel.AddComponent<Text> ();

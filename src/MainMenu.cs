@@ -12,6 +12,7 @@ public class MainMenu : MonoBehaviour {
 	public GameObject loadingPanel;
 	public GameObject creditsPanel;
 	public GameObject urlPanel;
+	public GameObject menuPanel;
 	public Text loadingText;
     public Toggle mus;
     public Toggle son;
@@ -37,7 +38,7 @@ public class MainMenu : MonoBehaviour {
         PlayGamesPlatform.Activate();
 
 		loadingPanel.SetActive (true);
-		this.gameObject.SetActive (false);
+		menuPanel.SetActive (false);
 		optionsPanel.SetActive (false);
 		creditsPanel.SetActive (false);
 		urlPanel.SetActive (false);
@@ -66,7 +67,7 @@ public class MainMenu : MonoBehaviour {
 	private void LoadMenu()
 	{
 		loadingPanel.SetActive (false);
-		this.gameObject.SetActive (true);
+		menuPanel.SetActive (true);
 		optionsPanel.SetActive (false);
 		creditsPanel.SetActive (false);
 		urlPanel.SetActive (false);
@@ -99,7 +100,7 @@ public class MainMenu : MonoBehaviour {
 
 		if (Input.GetButtonUp ("Cancel") || Input.GetKeyUp (KeyCode.Backspace))
         {
-			if (this.gameObject.activeSelf)
+			if (menuPanel.activeSelf)
             {
 				Quit ();
 			}
@@ -126,7 +127,7 @@ public class MainMenu : MonoBehaviour {
 		game = SceneManager.LoadSceneAsync("Game", LoadSceneMode.Single);
 		game.allowSceneActivation = true;
 		loadingPanel.SetActive (true);
-		this.gameObject.SetActive (false);
+		menuPanel.SetActive (false);
 		optionsPanel.SetActive (false);
 		creditsPanel.SetActive (false);
 		urlPanel.SetActive (false);
@@ -135,7 +136,7 @@ public class MainMenu : MonoBehaviour {
 	public void Options()
     {
 		loadingPanel.SetActive (false);
-		this.gameObject.SetActive (false);
+		menuPanel.SetActive (false);
 		optionsPanel.SetActive (true);
 		creditsPanel.SetActive (false);
 		urlPanel.SetActive (false);
@@ -147,7 +148,7 @@ public class MainMenu : MonoBehaviour {
 	public void BackMenu(bool options)
     {
 		loadingPanel.SetActive (false);
-		this.gameObject.SetActive (true);
+		menuPanel.SetActive (true);
 		optionsPanel.SetActive (false);
 		creditsPanel.SetActive (false);
 		urlPanel.SetActive (false);
@@ -214,7 +215,7 @@ public class MainMenu : MonoBehaviour {
 	public void Credits()
     {
 		loadingPanel.SetActive (false);
-		this.gameObject.SetActive (false);
+		menuPanel.SetActive (false);
 		optionsPanel.SetActive (false);
 		creditsPanel.SetActive (true);
 		urlPanel.SetActive (false);
@@ -223,7 +224,7 @@ public class MainMenu : MonoBehaviour {
 	public void VerifyOpenUrl(string link)
     {
 		loadingPanel.SetActive (false);
-		this.gameObject.SetActive (false);
+		menuPanel.SetActive (false);
 		optionsPanel.SetActive (false);
 		creditsPanel.SetActive (false);
 		urlPanel.SetActive (true);
@@ -233,7 +234,7 @@ public class MainMenu : MonoBehaviour {
 	public void No()
     {
 		loadingPanel.SetActive (false);
-		this.gameObject.SetActive (false);
+		menuPanel.SetActive (false);
 		optionsPanel.SetActive (false);
 		creditsPanel.SetActive (true);
 		urlPanel.SetActive (false);

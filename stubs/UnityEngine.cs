@@ -304,7 +304,7 @@ namespace UnityEngine {
 		internal string scene;
 	}
 
-	// The running scene and Unity's frame loop; the start builds each scene that is loaded, in build.
+	// The running scene and Unity's frame loop, which runs the behaviours of active objects; the start builds each scene that is loaded, in build.
 	public static class Engine {
 
 		public const float fixedStep = 0.02f;
@@ -352,7 +352,7 @@ namespace UnityEngine {
 		}
 
 		static List<MonoBehaviour> Behaviours () {
-			return objects.SelectMany (o => o.components.OfType<MonoBehaviour> ()).ToList ();
+			return objects.Where (o => o.activeSelf).SelectMany (o => o.components.OfType<MonoBehaviour> ()).ToList ();
 		}
 
 		static void Call (object target, string method) {
