@@ -78,7 +78,7 @@ public class Attack : MonoBehaviour {
                 else
                 {
                     
-                    if(!isBerkFirst && !isBerkFirst)
+                    if(!isBerkFirst)
                     {
                         CancelInvoke("Turn");
 
