@@ -8,8 +8,8 @@ namespace GooglePlayGames
 {
     internal interface IClientImpl
     {
-        GooglePlayGames.Native.PInvoke.PlatformConfiguration CreatePlatformConfiguration();
+        PlatformConfiguration CreatePlatformConfiguration();
         TokenClient CreateTokenClient(string playerId, bool reset);
-        void GetPlayerStats(IntPtr apiClientPtr, Action<GooglePlayGames.BasicApi.CommonStatusCodes, GooglePlayGames.BasicApi.PlayerStats> callback);
+        void GetPlayerStats(IntPtr apiClientPtr, Action<CommonStatusCodes, PlayerStats> callback);
     }
 }

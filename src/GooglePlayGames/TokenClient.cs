@@ -8,7 +8,7 @@ namespace GooglePlayGames
         void SetRationale(string rationale);
         string GetAccessToken();
         void GetIdToken(string serverClientId, Action<string> idTokenCallback);
-        void GetEmail(Action<GooglePlayGames.BasicApi.CommonStatusCodes, string> callback);
+        void GetEmail(Action<CommonStatusCodes, string> callback);
         string GetEmail();
     }
 }
